@@ -2,6 +2,18 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public enum CardKind {
+	Spade,
+	Heart,
+	Club,
+	Diamond
+}
+
+public enum CardPoint {
+	Card_A, Card_2, Card_3, Card_4, Card_5, Card_6, Card_7,
+	Card_8, Card_9, Card_10, Card_J, Card_Q, Card_K
+}
+
 public class CardType {
 	
 	public CardKind kind;

@@ -2,6 +2,15 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public interface CardsGroupDelegate {
+
+	void OnHoldCardsBegin ( List<Card> cards, CardsGroup group );
+
+	void OnHoldCardsMove ( List<Card> cards, CardsGroup group );
+
+	bool OnHoldCardsEnd ( List<Card> cards, CardsGroup group );
+}
+
 public class CardsGroup : Group {
 
 	public GameObject emptyHighLight;

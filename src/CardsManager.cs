@@ -1165,6 +1165,13 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
     #endregion
 }
 
+public enum MoveType
+{
+    CardsGroupToCardsGroup,
+    RemainGroupToCardsGroup,
+    CardsGroupToFinishGroup
+}
+
 public class MoveInfo
 {
     public MoveType moveType;

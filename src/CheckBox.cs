@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void OnChangeValue(bool isSelect, CheckBox b);
+
 /// <summary>
 /// Toggle whose state is shown by its first child; the initial state is read from that child's
 /// active flag in Awake, so set it in the scene.

@@ -1,6 +1,17 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public interface GameDataChangeDelegate {
+   void OnCanGravityChanged(bool canGravity);
+   void OnCanPromptChanged(bool canPrompt);
+   void OnIsLimitReleaseCards(bool isLimit);
+   void OnChangeCardColorCount(int count);
+   void OnChangeCardFront(int typeID);
+   void OnChangeCardBack(int typeID);
+   void OnChangeBackground(int typeID);
+   void OnChangeSound(bool canPlay);
+}
+
 /// <summary>
 /// Singleton that keeps settings and per-suit-count statistics in PlayerPrefs and tells registered
 /// listeners when a setting changes.

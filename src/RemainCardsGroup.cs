@@ -2,6 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public interface RemainCardsGroupDelegate {
+   void OnReleaseCards(List<Card> cards, int groupIndex);
+}
+
 /// <summary>
 /// Pile of undealt cards held in up to five batches of ten; a touch releases the last filled batch.
 /// </summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class SALevelLoader : SA_Singleton<SALevelLoader> {
+public class SALevelLoader : SAC_Singleton<SALevelLoader> {
 
 	private Texture2D bg;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 
 
-public class SA_ScreenShotMaker  : SA_Singleton<SA_ScreenShotMaker> {
+public class SA_ScreenShotMaker  : SAC_Singleton<SA_ScreenShotMaker> {
 	
 	public Action<Texture2D> OnScreenshotReady;
 

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// `dotnet run --project example` starts the game and reads commands from standard input, one a
+/// line; `-- sa` runs the components' example instead.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Host.Start();
+        string line;
+        while ((line = Console.ReadLine()) != null) Host.Execute(line);
+    }
+}
