@@ -284,9 +284,9 @@ namespace UnityEngine
         internal void SetParentLocal(Transform value)
         {
             bool was = gameObject.activeInHierarchy;
-            if (_parent != null) _parent._children.Remove(this);
+            if (!ReferenceEquals(_parent, null)) _parent._children.Remove(this);
             _parent = value;
-            if (_parent != null) _parent._children.Add(this);
+            if (!ReferenceEquals(_parent, null)) _parent._children.Add(this);
             if (!was && gameObject.activeInHierarchy) Player.Awaken(gameObject);
         }
 
