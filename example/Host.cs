@@ -130,14 +130,18 @@ public static class Host
                 if (next != null) p.y = (p.y + next.Position().y + card.GetComponent<SpriteRenderer>().bounds.size.y) / 2f;
                 s.Append(" " + Name(card.GetComponent<SpriteRenderer>().sprite) + "@" + Point(p));
             }
+            if (Highlighted(column.transform)) s.Append("  highlighted");
             s.Append('\n');
         }
         Transform[] batches = game.remainGroup.putBoxes.Select(b => b.transform).ToArray();
         s.Append("stock: " + string.Join(" ", batches.Select(b => b.childCount)));
         Transform last = batches.LastOrDefault(b => b.childCount > 0);
-        s.Append(last == null ? "\n" : "  tap " + Point(last.GetChild(last.childCount - 1).position) + "\n");
+        if (last != null) s.Append("  tap " + Point(last.GetChild(last.childCount - 1).position));
+        s.Append(Highlighted(game.remainGroup.transform) ? "  highlighted\n" : "\n");
         s.Append("finish: " + game.finishGroup.CardsCount() + "\n");
-        string help = BottomGameObjectsMananger.ShareManager.showHelpText.text;
+        BottomGameObjectsMananger bottom = BottomGameObjectsMananger.ShareManager;
+        s.Append("bottom bar at " + Point(bottom.bottomBar.transform.position) + ", its area tap " + Point(bottom.transform.position + new Vector3(0f, 0.2f, 0f)) + "\n");
+        string help = bottom.showHelpText.text;
         if (help != string.Empty) s.Append("help: " + help + "\n");
         for (int i = 0; i < game.transform.childCount; i++)
         {
@@ -149,6 +153,17 @@ public static class Host
         if (game.winText.activeSelf) s.Append("win text shown\n");
         ShowDialogs(s);
         return s.ToString();
+    }
+
+    /// <summary>A highlight is a child that is neither a card nor a put box.</summary>
+    static bool Highlighted(Transform pile)
+    {
+        for (int i = 0; i < pile.childCount; i++)
+        {
+            GameObject child = pile.GetChild(i).gameObject;
+            if (child.activeInHierarchy && child.GetComponent<Card>() == null && child.GetComponent<BoxCollider2D>() == null) return true;
+        }
+        return false;
     }
 
     static void ShowDialogs(StringBuilder s)
