@@ -124,11 +124,8 @@ public static class Host
             {
                 Card card = column.GetCard(j);
                 if (!card.IsShowFront()) { s.Append(" ##"); continue; }
-                // A tap reaches the strip the next card leaves uncovered.
-                Vector3 p = card.Position();
-                Card next = column.GetCard(j + 1);
-                if (next != null) p.y = (p.y + next.Position().y + card.GetComponent<SpriteRenderer>().bounds.size.y) / 2f;
-                s.Append(" " + Name(card.GetComponent<SpriteRenderer>().sprite) + "@" + Point(p));
+                Vector3 p = TapPoint(card);
+                s.Append(" " + Name(card.GetComponent<SpriteRenderer>().sprite) + "@(" + p.x + "," + p.y + ")");
             }
             if (Highlighted(column.transform)) s.Append("  highlighted");
             s.Append('\n');
@@ -200,9 +197,25 @@ public static class Host
 
     static string Name(UnityEngine.Object o) { return o == null ? "-" : o.name.Replace("Textures/", ""); }
 
-    static string Point(Vector3 world)
+    /// <summary>A screen point where a tap reaches the card: the strip the next card leaves uncovered.</summary>
+    public static Vector2 TapPoint(Card card)
+    {
+        Vector3 p = card.Position();
+        CardsGroup column = card.BelongGroup() as CardsGroup;
+        Card next = column == null ? null : column.GetCard(column.FindIndex(card) + 1);
+        if (next != null) p.y = (p.y + next.Position().y + card.GetComponent<SpriteRenderer>().bounds.size.y) / 2f;
+        return ScreenPoint(p);
+    }
+
+    public static Vector2 ScreenPoint(Vector3 world)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(world);
-        return "(" + Math.Round(p.x) + "," + Math.Round(p.y) + ")";
+        return new Vector2((float)Math.Round(p.x), (float)Math.Round(p.y));
+    }
+
+    static string Point(Vector3 world)
+    {
+        Vector2 p = ScreenPoint(world);
+        return "(" + p.x + "," + p.y + ")";
     }
 }

@@ -54,7 +54,8 @@ public class TouchEventManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Kept in drawing order, top first: a higher layer, then a higher order in the layer.
+	/// Kept in drawing order, top first: a higher layer, then a higher order in the layer, then the
+	/// one placed last.
 	/// </summary>
 	public void AddTouchDelegate ( int sortingLayerID, int sortingOrder, TouchDelegate d ) {
 
@@ -68,7 +69,7 @@ public class TouchEventManager : MonoBehaviour {
 		while ( index < _touchDelegates.Count &&
 		        ( _touchDelegates[index].sortingLayerID > sortingLayerID ||
 		          ( _touchDelegates[index].sortingLayerID == sortingLayerID &&
-		            _touchDelegates[index].sortingOrder >= sortingOrder ) ) ) {
+		            _touchDelegates[index].sortingOrder > sortingOrder ) ) ) {
 
 			index++;
 		}
