@@ -8,6 +8,11 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "sa")
+        {
+            SaExample.Run();
+            return;
+        }
         Host.Start();
         string line;
         while ((line = Console.ReadLine()) != null) Host.Execute(line);
