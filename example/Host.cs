@@ -140,20 +140,24 @@ public static class Host
         s.Append("bottom bar at " + Point(bottom.bottomBar.transform.position) + ", its area tap " + Point(bottom.transform.position + new Vector3(0f, 0.2f, 0f)) + "\n");
         string help = bottom.showHelpText.text;
         if (help != string.Empty) s.Append("help: " + help + "\n");
-        for (int i = 0; i < game.transform.childCount; i++)
-        {
-            GameObject hint = game.transform.GetChild(i).gameObject;
-            if (hint.GetComponent<Card>() != null || !hint.activeInHierarchy) continue;
+        foreach (GameObject hint in HintCards())
             s.Append("hint: " + string.Join(" ", hint.GetComponentsInChildren<SpriteRenderer>().Select(r => Name(r.sprite))) +
                      " at " + Point(hint.transform.position) + "\n");
-        }
         if (game.winText.activeSelf) s.Append("win text shown\n");
         ShowDialogs(s);
         return s.ToString();
     }
 
+    /// <summary>The hint's ghost runs on the screen: the cards manager's children that are not cards.</summary>
+    public static GameObject[] HintCards()
+    {
+        Transform manager = CardsManager.ShareManager.transform;
+        return Enumerable.Range(0, manager.childCount).Select(i => manager.GetChild(i).gameObject)
+            .Where(o => o.activeInHierarchy && o.GetComponent<Card>() == null).ToArray();
+    }
+
     /// <summary>A highlight is a child that is neither a card nor a put box.</summary>
-    static bool Highlighted(Transform pile)
+    public static bool Highlighted(Transform pile)
     {
         for (int i = 0; i < pile.childCount; i++)
         {

@@ -110,25 +110,7 @@ static class Board
     /// <summary>The sprites of the hint's ghost cards on the screen.</summary>
     public static List<string> Ghosts()
     {
-        Transform manager = Game.Manager.transform;
-        List<string> sprites = new List<string>();
-        for (int i = 0; i < manager.childCount; i++)
-        {
-            GameObject child = manager.GetChild(i).gameObject;
-            if (child.activeInHierarchy && child.GetComponent<Card>() == null)
-                sprites.AddRange(child.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite.name));
-        }
-        return sprites;
-    }
-
-    public static bool Highlighted(Transform pile)
-    {
-        for (int i = 0; i < pile.childCount; i++)
-        {
-            GameObject child = pile.GetChild(i).gameObject;
-            if (child.GetComponent<Card>() == null && child.GetComponent<BoxCollider2D>() == null) return true;
-        }
-        return false;
+        return Host.HintCards().SelectMany(hint => hint.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite.name)).ToList();
     }
 
     /// <summary>

@@ -125,7 +125,7 @@ public class PlayTests
         Assert.Equal(50, Board.StockCount);
         Assert.Equal(0, Game.Moves);
         Assert.Equal("Move cards to the empty cell", Board.HelpText);
-        Assert.True(Board.Highlighted(Game.Column(9).transform));
+        Assert.True(Host.Highlighted(Game.Column(9).transform));
     }
 
     [Fact]

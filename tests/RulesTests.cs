@@ -138,13 +138,13 @@ public class RulesTests
         Board.LeaveNoMoves(9);
         Host.Execute("click hint");
         Assert.Equal("Move cards to the empty cell", Board.HelpText);
-        Assert.True(Board.Highlighted(Game.Column(9).transform));
+        Assert.True(Host.Highlighted(Game.Column(9).transform));
         Assert.Empty(Board.Ghosts());
 
         Board.LeaveNoMoves(10);
         Host.Execute("click hint");
         Assert.Equal("Click to release new cards.", Board.HelpText);
-        Assert.True(Board.Highlighted(Game.Manager.remainGroup.transform));
+        Assert.True(Host.Highlighted(Game.Manager.remainGroup.transform));
 
         for (int i = 0; i < 5; i++) Board.TapStock();
         Board.LeaveNoMoves(10);

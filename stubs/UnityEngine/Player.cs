@@ -135,6 +135,11 @@ namespace UnityEngine
         internal static void Added(MonoBehaviour b)
         {
             _behaviours.Add(b);
+            RequestAwake(b);
+        }
+
+        static void RequestAwake(MonoBehaviour b)
+        {
             if (_holdAwake > 0) _awakeQueue.Add(b);
             else DoAwake(b);
         }
@@ -142,11 +147,7 @@ namespace UnityEngine
         internal static void Awaken(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour)
-                {
-                    if (_holdAwake > 0) _awakeQueue.Add((MonoBehaviour)c);
-                    else DoAwake((MonoBehaviour)c);
-                }
+                if (c is MonoBehaviour) RequestAwake((MonoBehaviour)c);
             for (int i = 0; i < go.transform.childCount; i++)
                 if (go.transform.GetChild(i).gameObject.activeSelf) Awaken(go.transform.GetChild(i).gameObject);
         }
