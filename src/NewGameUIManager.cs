@@ -68,10 +68,12 @@ public class NewGameUIManager : MonoBehaviour {
 
    /// <summary>
    /// Leaving for a new game counts the current game as a loss at the current suit count before the
-   /// scene reloads.
+   /// scene reloads. An empty field starts level 1, the field's lowest.
    /// </summary>
    public void GoToNewGame(InputField levelInput) {
-      int level = int.Parse(levelInput.text);
+      int level;
+      if (!int.TryParse(levelInput.text, out level))
+         level = 1;
       GameDataManager.ShareManager.UpdateFailed();
       CardsManager.NextGameInit(true, level);
       Application.LoadLevel("Game");

@@ -50,6 +50,13 @@ public class DialogTests
         Assert.Equal("1", field.text);
         Host.Execute("type -5");
         Assert.Equal("1", field.text);
+
+        Host.Execute("type");
+        Host.Execute("click ok");
+        Player.Run(3f);
+        Assert.Null(NewGameUIManager.ShareManager);
+        Assert.Equal("1", Game.Manager.levelText.text);
+        Assert.Equal(1, GameDataManager.ShareManager.FailedCount(1));
     }
 
     [Fact]
