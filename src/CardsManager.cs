@@ -107,19 +107,19 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         _updateScore(_score - 1);
     }
     /// <summary>
-    /// The value shown is minutes and seconds, despite the names h and m. For example, 125 seconds
-    /// shows as "02 : 05". Past 99 minutes the first field grows to three digits.
+    /// The value shown is minutes and seconds. For example, 125 seconds shows as "02 : 05". Past 99
+    /// minutes the first field grows to three digits.
     /// </summary>
     private void _updateTime(int timeSec)
     {
         _timeSec = timeSec;
-        int h = _timeSec / 60;
-        int m = _timeSec % 60;
+        int minutes = _timeSec / 60;
+        int seconds = _timeSec % 60;
 
-        string sh = h < 10 ? "0" + h.ToString() : h.ToString();
-        string sm = m < 10 ? "0" + m.ToString() : m.ToString();
+        string minutesText = minutes < 10 ? "0" + minutes.ToString() : minutes.ToString();
+        string secondsText = seconds < 10 ? "0" + seconds.ToString() : seconds.ToString();
 
-        timeText.text = sh + " : " + sm;
+        timeText.text = minutesText + " : " + secondsText;
     }
     #endregion
 
@@ -198,7 +198,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         for (int i = 0; i < cardTypes.Count; i++)
         {
             CardType cardType = cardTypes[i];
-            Sprite front = GetCardFrontSprites(_cardFrontType, cardType.kind, cardType.point);
+            Sprite front = GetCardFrontSprite(_cardFrontType, cardType.kind, cardType.point);
 
             GameObject newCard = Instantiate(cardPrefab, createCardsPoint.position, Quaternion.identity) as GameObject;
             Card card = newCard.GetComponent<Card>();
@@ -692,7 +692,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
 
     static string[] s_frontTypePrefix = { "m", "n", "mc" };
     static string[] s_cardKindSuffix = { "s", "h", "c", "d" };
-    public Sprite GetCardFrontSprites(int typeID, CardKind k, CardPoint p)
+    public Sprite GetCardFrontSprite(int typeID, CardKind k, CardPoint p)
     {
         // The +1 maps the zero-based rank to a one-based number, so an Ace at prefix "m" and suit
         // "s" loads "Textures/m1s".
@@ -1068,7 +1068,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         GameObject helpCard = Instantiate(showCardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         SpriteRenderer helpCardRenderer = helpCard.GetComponent<SpriteRenderer>();
 
-        Sprite sprite = GetCardFrontSprites(frontTypeID, kind, point);
+        Sprite sprite = GetCardFrontSprite(frontTypeID, kind, point);
         helpCardRenderer.sprite = sprite;
 
         // Each ghost card is drawn one layer above the previous one, so the run overlaps in order.
@@ -1115,7 +1115,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         }
     }
 
-    public void OnCanPromptChanged(bool canGravity)
+    public void OnCanPromptChanged(bool canPrompt)
     {
     }
 	public void OnIsLimitReleaseCards (bool isLimit)
@@ -1136,7 +1136,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         // stock. _allCards is null until dealing has started.
         foreach (Card card in _allCards)
         {
-            Sprite sprite = GetCardFrontSprites(this._cardFrontType, card.kind, card.point);
+            Sprite sprite = GetCardFrontSprite(this._cardFrontType, card.kind, card.point);
             card.ChangeFrontSprite(sprite);
         }
     }

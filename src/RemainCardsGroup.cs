@@ -187,11 +187,11 @@ public class RemainCardsGroup : Group {
    /// </summary>
    public override void OnTouchBegin(Vector2 point, Card card) {
       List<Card> canRelease = null;
-      int type = -1;
+      int groupIndex = -1;
       for (int i = _groups.Length - 1;i >= 0;i--) {
          if (_groups[i].Count > 0) {
             canRelease = _groups[i];
-            type = i;
+            groupIndex = i;
             break;
          }
       }
@@ -202,7 +202,7 @@ public class RemainCardsGroup : Group {
          }
          // Any highlight still showing is hidden here; the coroutine still destroys it later.
          _hideHighLights();
-         _delegate.OnReleaseCards(releaseCards, type);
+         _delegate.OnReleaseCards(releaseCards, groupIndex);
       }
    }
 
