@@ -59,8 +59,8 @@ public class CameraManager : MonoBehaviour {
 		float height = HeightInWorld();
 		// Scales the view so exactly GameHeight world units show vertically, e.g. a view 10 units
 		// high gives 7.5 / 10 = 0.75.
-		float ajustValue = GameHeight / height;
-		Camera.main.orthographicSize *= ajustValue;
+		float adjustValue = GameHeight / height;
+		Camera.main.orthographicSize *= adjustValue;
 		
 		cardsGroups.transform.localPosition = new Vector3( 0f, 0f - 1.37f, 0f );
 

@@ -97,7 +97,7 @@ public class CardsGroup : Group {
 	void _adapt () {
 		// The lowest allowed card position in this group's space, one unit above the bottom
 		// group's position.
-		Vector3 cartViewMaxInGroup = transform.InverseTransformPoint ( BottomGameObjectsMananger.ShareManager.transform.position + Vector3.one * 1f );
+		Vector3 cardViewMaxInGroup = transform.InverseTransformPoint ( BottomGameObjectsMananger.ShareManager.transform.position + Vector3.one * 1f );
 
 		Card bottomCard = BottomCard ();
 
@@ -122,19 +122,19 @@ public class CardsGroup : Group {
 		}
 
 		// If the full stack ends above that limit, the normal spacing fits and is used.
-		if ( originPos > cartViewMaxInGroup.y ) {
+		if ( originPos > cardViewMaxInGroup.y ) {
 			
 			for ( int i = 0; i < _cards.Count; i++ ) {
 				
 				_cards[i].transform.localPosition = cardLocalPosition ( i );
 			}
 		} else {
-			Vector3 firstRotateCardPositon = Vector3.zero;
+			Vector3 firstRotateCardPosition = Vector3.zero;
 			
 			for ( int i = 0; i < _cards.Count; i++ ) {
 				
 				if ( _cards[i].IsShowFront () == true ) {
-					firstRotateCardPositon = _cards[i].transform.localPosition;
+					firstRotateCardPosition = _cards[i].transform.localPosition;
 					break;
 				}
 			}
@@ -143,7 +143,7 @@ public class CardsGroup : Group {
 
 			// Otherwise the face-up cards are squeezed so they share the space from the first
 			// face-up card down to the limit.
-			float dt = Mathf.Abs ( cartViewMaxInGroup.y - firstRotateCardPositon.y );
+			float dt = Mathf.Abs ( cardViewMaxInGroup.y - firstRotateCardPosition.y );
 
 			for ( int i = 0; i < _cards.Count; i++ ) {
 				
@@ -153,7 +153,7 @@ public class CardsGroup : Group {
 					
 					// Each face-up card steps down dt / rotateCardCount; with dt 2 and 4 face-up
 					// cards they sit at 0, -0.5, -1 and -1.5 below the first.
-					position.y = firstRotateCardPositon.y - dt / rotateCardCount * frontIndex;
+					position.y = firstRotateCardPosition.y - dt / rotateCardCount * frontIndex;
 					
 					_cards[i].transform.localPosition = position;
 

@@ -57,7 +57,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
 
     private bool _isGameStart;
     private bool _isGameEnd;
-    private bool _isGamePasue;
+    private bool _isGamePause;
 
 
     private static int _s_level = 1;
@@ -276,7 +276,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         while (this.enabled)
         {
             yield return new WaitForSeconds(1);
-            if (_isGameStart && !_isGamePasue)
+            if (_isGameStart && !_isGamePause)
             {
                 _timeSec++;
                 _updateTime(_timeSec);
@@ -311,7 +311,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
 
     public void Pause()
     {
-        _isGamePasue = true;
+        _isGamePause = true;
         StopHelpPrompt();
         TouchEventManager.ShareManager.SetTouchAble(false);
     }
@@ -323,7 +323,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
     {
         // The short delay keeps the tap that resumed the game from also acting on the cards.
         yield return new WaitForSeconds(0.5f);
-        _isGamePasue = false;
+        _isGamePause = false;
         if (GameDataManager.ShareManager.CanPrompt())
         {
             RestartHelpPrompt(20);
@@ -536,7 +536,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         // Movement under 0.05 units counts as a tap rather than a drag.
         if (Vector2.Distance(d, Vector2.zero) < 0.05f)
         {
-            List<CardsGroup> otherGourps = new List<CardsGroup>();
+            List<CardsGroup> otherGroups = new List<CardsGroup>();
             for (int i = 0; i < cardsGroups.Length; i++)
             {
                 CardsGroup tmpGroup = cardsGroups[i];
@@ -545,16 +545,16 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
                     Card topCard = cards[0];
                     if (tmpGroup.isCardCanAdd(topCard))
                     {
-                        otherGourps.Add(tmpGroup);
+                        otherGroups.Add(tmpGroup);
                     }
                 }
             }
             // The game prefers a column whose last card is one rank higher in the same suit. If
             // none qualifies, the first column that accepts the card is used.
-            if (otherGourps.Count >= 1)
+            if (otherGroups.Count >= 1)
             {
-                CardsGroup firstGroup = otherGourps[0];
-                foreach (CardsGroup tmp in otherGourps)
+                CardsGroup firstGroup = otherGroups[0];
+                foreach (CardsGroup tmp in otherGroups)
                 {
                     Card topCard = cards[0];
                     Card tmpBottom = tmp.BottomCard();

@@ -290,7 +290,7 @@ public class GameDataManager : MonoBehaviour {
       }
    }
 
-   public void SetBackgroudType(int typeID) {
+   public void SetBackgroundType(int typeID) {
       _backgroundTypeID = typeID;
       PlayerPrefs.SetInt(BackgroundTypeKey, _backgroundTypeID);
 

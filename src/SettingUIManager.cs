@@ -146,7 +146,7 @@ public class SettingUIManager : MonoBehaviour {
 
    public void OnChangeBackground(bool isSelect, CheckBox b) {
       int typeID = _findIndex(backgroundCheckBoxes, b);
-      GameDataManager.ShareManager.SetBackgroudType(typeID);
+      GameDataManager.ShareManager.SetBackgroundType(typeID);
       _unSelectGroup(backgroundCheckBoxes, false);
       backgroundCheckBoxes[typeID].Select(false);
 
