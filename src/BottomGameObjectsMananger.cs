@@ -174,7 +174,7 @@ public class BottomGameObjectsMananger : MonoBehaviour, TouchDelegate
         {
             return;
         }
-        GameObject go = Instantiate(NewGameUIPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        Instantiate(NewGameUIPrefab, Vector3.zero, Quaternion.identity);
     }
 
     public void ShowSettingUI()
@@ -183,7 +183,7 @@ public class BottomGameObjectsMananger : MonoBehaviour, TouchDelegate
         {
             return;
         }
-        GameObject go = Instantiate(SettingUIPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        Instantiate(SettingUIPrefab, Vector3.zero, Quaternion.identity);
     }
 
     public void RestartGame()

@@ -19,7 +19,7 @@ public class CameraManager : MonoBehaviour {
 
 	public void ChangePortraitLayout () {
 
-		createCardsPoint.transform.localPosition = new Vector3( 0f, 0f - 10.0f, 0f );
+		createCardsPoint.localPosition = new Vector3( 0f, -10.0f, 0f );
 
 		//调整相机
 		float height = HeightInWorld();
@@ -35,7 +35,7 @@ public class CameraManager : MonoBehaviour {
 		// this twice without a turn compounds the change only if HeightInWorld has moved.
 		Camera.main.orthographicSize *= adaptValue;
 		
-		cardsGroups.transform.localPosition = new Vector3( 0f, 0f - 2.77f, 0f );
+		cardsGroups.transform.localPosition = new Vector3( 0f, -2.77f, 0f );
 		remainCardsGroup.transform.localPosition = new Vector3( 0.47f, -1.37f, 0f );
 		finishCardsGroup.transform.localPosition = new Vector3( -4.03f, -1.37f, 0f );
 		remainCardsGroup.ChangePortraitLayout ();
@@ -53,7 +53,7 @@ public class CameraManager : MonoBehaviour {
 
 		Debug.Log (RightBottomPosition ().x);
 
-		createCardsPoint.transform.localPosition = new Vector3( 0f, 0f - 6.0f, 0f );
+		createCardsPoint.localPosition = new Vector3( 0f, -6.0f, 0f );
 
 		//调整相机
 		float height = HeightInWorld();
@@ -62,7 +62,7 @@ public class CameraManager : MonoBehaviour {
 		float adjustValue = GameHeight / height;
 		Camera.main.orthographicSize *= adjustValue;
 		
-		cardsGroups.transform.localPosition = new Vector3( 0f, 0f - 1.37f, 0f );
+		cardsGroups.transform.localPosition = new Vector3( 0f, -1.37f, 0f );
 
 		remainCardsGroup.transform.localPosition =  new Vector3( 5.25f, -6.06f, 0f );
 		finishCardsGroup.transform.localPosition =  new Vector3( -5.25f, -6.06f, 0f );

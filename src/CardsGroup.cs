@@ -97,7 +97,7 @@ public class CardsGroup : Group {
 	void _adapt () {
 		// The lowest allowed card position in this group's space, one unit above the bottom
 		// group's position.
-		Vector3 cardViewMaxInGroup = transform.InverseTransformPoint ( BottomGameObjectsMananger.ShareManager.transform.position + Vector3.one * 1f );
+		Vector3 cardViewMaxInGroup = transform.InverseTransformPoint ( BottomGameObjectsMananger.ShareManager.transform.position + Vector3.one );
 
 		Card bottomCard = BottomCard ();
 
@@ -173,7 +173,7 @@ public class CardsGroup : Group {
 		
 		yield return new WaitForSeconds ( 5f );
 		
-		Destroy ( highlight.gameObject );
+		Destroy ( highlight );
 	}
 
 	public bool isCardMoveAtGroupBottom ( Card card ) {
@@ -247,13 +247,9 @@ public class CardsGroup : Group {
 
 		_addMotionCard ();
 
-		float time = 0f;
-
 		CardsManager.ShareManager.AddMotionCard ( card );
 
 		while ( enabled ) {
-
-			time += Time.deltaTime;
 
 			// Moves 45% of the remaining distance each frame, so the card eases in and ends when
 			// floating-point steps reach the target exactly.

@@ -803,8 +803,7 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         }
         else if (lastStepInfo.moveType == MoveType.RemainGroupToCardsGroup)
         {
-            RemainCardsGroup remainGroup1 = (RemainCardsGroup)remainGroup;
-			remainGroup1.Add(lastStepInfo.moveCards);
+			remainGroup.Add(lastStepInfo.moveCards);
             _hasNextStepBack = false;
         }
         else if (lastStepInfo.moveType == MoveType.CardsGroupToFinishGroup)

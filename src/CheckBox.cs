@@ -15,10 +15,7 @@ public class CheckBox : MonoBehaviour {
 
    void Awake() {
       _selectShowObject =  transform.GetChild(0).gameObject;
-      if (_selectShowObject.gameObject.activeInHierarchy)
-         _isSelect = true; 
-      else
-         _isSelect = false;
+      _isSelect = _selectShowObject.activeInHierarchy;
    }
 
    public bool IsSelect() {
@@ -38,7 +35,7 @@ public class CheckBox : MonoBehaviour {
    /// </summary>
    public void Select(bool callDelegate = true) { 
       _isSelect = true; 
-      _selectShowObject.gameObject.SetActive(_isSelect); 
+      _selectShowObject.SetActive(_isSelect); 
 
       if (onChangeValue != null && callDelegate) 
          onChangeValue(_isSelect, this);
@@ -46,7 +43,7 @@ public class CheckBox : MonoBehaviour {
 
    public void UnSelect(bool callDelegate = true) { 
       _isSelect = false; 
-      _selectShowObject.gameObject.SetActive(_isSelect); 
+      _selectShowObject.SetActive(_isSelect); 
 
       if (onChangeValue != null && callDelegate) 
          onChangeValue(_isSelect, this);

@@ -109,10 +109,8 @@ public class FinishCardsGroup : Group {
    /// registered as moving until then, or until the group is disabled.
    /// </summary>
    IEnumerator _move(Card card, Vector3 toLocalPos, int inLayerOrder) {
-      float time = 0f;
       CardsManager.ShareManager.AddMotionCard(card);
       while (this.enabled) {
-         time += Time.deltaTime;
          card.transform.localPosition = Vector3.Lerp(card.transform.localPosition, toLocalPos, 0.4f);
 
          if (card.transform.localPosition == toLocalPos) {

@@ -56,17 +56,13 @@ public class GameDataManager : MonoBehaviour {
       _manager = this;
       _changeDelegates = new List<GameDataChangeDelegate>();
 
-      int canGravityInt = PlayerPrefs.GetInt(GravityKey, 1);
-      _canGravity = (canGravityInt == 1) ? true : false;
+      _canGravity = PlayerPrefs.GetInt(GravityKey, 1) == 1;
 
-      int canPromptInt = PlayerPrefs.GetInt(PromptKey, 1);
-      _canPrompt = (canPromptInt == 1) ? true : false;
+      _canPrompt = PlayerPrefs.GetInt(PromptKey, 1) == 1;
 
-      int canSoundPlayInt = PlayerPrefs.GetInt(SoundKey, 1);
-      _canSoundPlay = (canSoundPlayInt == 1) ? true : false;
+      _canSoundPlay = PlayerPrefs.GetInt(SoundKey, 1) == 1;
 
-      int isLimitReleaseCardsInt = PlayerPrefs.GetInt(LimitReleaseCardsKey, 0);
-      _isLimitReleaseCards = (isLimitReleaseCardsInt == 1) ? true : false;
+      _isLimitReleaseCards = PlayerPrefs.GetInt(LimitReleaseCardsKey, 0) == 1;
 
       _backgroundTypeID = PlayerPrefs.GetInt(BackgroundTypeKey, 0);
       _cardFrontTypeID = PlayerPrefs.GetInt(CardFrontTypeKey, 0);
@@ -80,10 +76,9 @@ public class GameDataManager : MonoBehaviour {
    #region Statistics 
 
    public void UpdateFailed() {
-      int colorCount = _cardColorCount;
       // Statistics keys are grouped by suit count, e.g. "CardColor_2_FailedCount"; the loss is
       // counted for the current suit count.
-      string keyPrefix = "CardColor_" + colorCount.ToString() + "_";
+      string keyPrefix = "CardColor_" + _cardColorCount.ToString() + "_";
       int failedCount = PlayerPrefs.GetInt(keyPrefix + "FailedCount", 0);
       PlayerPrefs.SetInt(keyPrefix + "FailedCount", failedCount + 1);
    }
@@ -214,8 +209,7 @@ public class GameDataManager : MonoBehaviour {
 
    public void SetCanGravity(bool canGravity) {
       _canGravity = canGravity;
-      int canGravityInt = _canGravity ? 1 : 0;
-      PlayerPrefs.SetInt(GravityKey, canGravityInt);
+      PlayerPrefs.SetInt(GravityKey, _canGravity ? 1 : 0);
       foreach (GameDataChangeDelegate d in _changeDelegates) {
          d.OnCanGravityChanged(_canGravity);
       }
@@ -226,8 +220,7 @@ public class GameDataManager : MonoBehaviour {
    /// </summary>
    public void SetCanPlaySound(bool canPlay) {
       _canSoundPlay = canPlay;
-      int canPlayInt = _canSoundPlay ? 1 : 0;
-      PlayerPrefs.SetInt(SoundKey, canPlayInt);
+      PlayerPrefs.SetInt(SoundKey, _canSoundPlay ? 1 : 0);
       
       SimpleAudioManager.ShareManager.SetCanPlay(_canSoundPlay);
 
@@ -238,8 +231,7 @@ public class GameDataManager : MonoBehaviour {
 
    public void SetCanPrompt(bool canPrompt) {
       _canPrompt = canPrompt;
-      int canPromptInt = canPrompt ? 1 : 0;
-      PlayerPrefs.SetInt(PromptKey, canPromptInt);
+      PlayerPrefs.SetInt(PromptKey, canPrompt ? 1 : 0);
       
       foreach (GameDataChangeDelegate d in _changeDelegates) {
          d.OnCanPromptChanged(_canPrompt);
@@ -248,8 +240,7 @@ public class GameDataManager : MonoBehaviour {
 
    public void SetIsLimitReleaseCard(bool isLimitReleaseCard) {
       _isLimitReleaseCards = isLimitReleaseCard;
-      int isLimitReleaseCardsInt = _isLimitReleaseCards ? 1 : 0;
-      PlayerPrefs.SetInt(LimitReleaseCardsKey, isLimitReleaseCardsInt);
+      PlayerPrefs.SetInt(LimitReleaseCardsKey, _isLimitReleaseCards ? 1 : 0);
 
       foreach (GameDataChangeDelegate d in _changeDelegates) {
          d.OnIsLimitReleaseCards(_isLimitReleaseCards);

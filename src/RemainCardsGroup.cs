@@ -88,7 +88,7 @@ public class RemainCardsGroup : Group {
       _highlights.Add(highlight);
       yield return new WaitForSeconds(5f);
       _highlights.Remove(highlight);
-      Destroy(highlight.gameObject);
+      Destroy(highlight);
    }
 
    #endregion
@@ -154,12 +154,9 @@ public class RemainCardsGroup : Group {
    }
 
    IEnumerator _move(Card card, Vector3 toLocalPos, int inLayerOrder) {
-      Vector3 fromLocalPos = card.transform.localPosition;
-      float time = 0f;
       CardsManager.ShareManager.AddMotionCard(card);
 
       while (this.enabled) {
-         time += Time.deltaTime;
          card.transform.localPosition = Vector3.Lerp(card.transform.localPosition, toLocalPos, 0.4f);
 
          if (card.transform.localPosition == toLocalPos) {

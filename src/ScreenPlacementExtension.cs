@@ -40,22 +40,22 @@ public static class ScreenPlacementExtension {
 
 
 	public static void ScreenPlacement(this Transform target, ScreenPosition position) {
-		DoScreenPlacement(target.transform, position, Vector2.zero, Camera.main);
+		DoScreenPlacement(target, position, Vector2.zero, Camera.main);
 	}
 
 	
 	public static void ScreenPlacement(this Transform target, ScreenPosition position, Camera renderingCamera) {
-		DoScreenPlacement(target.transform, position, Vector2.zero, renderingCamera);
+		DoScreenPlacement(target, position, Vector2.zero, renderingCamera);
 	}
 	
 	public static void ScreenPlacement(this Transform target, ScreenPosition position, Vector2 pixelsFromEdge) {
-		DoScreenPlacement(target.transform, position, pixelsFromEdge, Camera.main);
+		DoScreenPlacement(target, position, pixelsFromEdge, Camera.main);
 	}
 	
 	
 	
 	public static void ScreenPlacement(this Transform target, ScreenPosition position, Vector2 pixelsFromEdge, Camera renderingCamera) {
-		DoScreenPlacement(target.transform, position, pixelsFromEdge, renderingCamera);
+		DoScreenPlacement(target, position, pixelsFromEdge, renderingCamera);
 	}
 
 
@@ -110,6 +110,6 @@ public static class ScreenPlacementExtension {
 		}
 
 		// Each listed position overwrites the zero start value before it is applied here.
-		target.transform.position = placement;
+		target.position = placement;
 	}
 }

@@ -31,10 +31,7 @@ public class SimpleAudioManager : MonoBehaviour {
    #endregion
 
    public void SetCanPlay(bool canPlay) {
-      if (canPlay)
-         _canPlay = true;
-      else 
-         _canPlay = false;
+      _canPlay = canPlay;
    }
 
    public bool CanPlay() {
