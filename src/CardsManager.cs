@@ -350,8 +350,8 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         {
             TouchEventManager.ShareManager.SetTouchAble(true);
 
-            // 104 is the full two-deck count (2 × 13 × 4), so every suit has been completed.
-            if (finishGroup.CardsCount() == 104)
+            // Every dealt card is in the finish pile, so every suit has been completed.
+            if (finishGroup.CardsCount() == _allCards.Length)
             {
                 _onFinish();
             }
@@ -658,9 +658,9 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         List<CardType> cardTypes = new List<CardType>();
         for (int l = 0; l < 2; l++)
         {
-            for (int i = 0; i < 13; i++)
+            for (int i = 0; i < Card.cardpoints.Length; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < Card.cardkinds.Length; j++)
                 {
                     cardTypes.Add(new CardType(Card.IndexToCardKind(j % kindCount), Card.IndexToCardPoint(i)));
                 }
