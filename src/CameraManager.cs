@@ -25,12 +25,12 @@ public class CameraManager : MonoBehaviour {
 		float height = HeightInWorld();
 		// Aspect ratio taken as long side over short side, so it is at least 1 whichever way the
 		// screen is turned.
-		float value = (float)Camera.main.pixelHeight/(float)Camera.main.pixelWidth;
-		value = ( value >= 1f ) ? value : 1f / value;
+		float aspectRatio = (float)Camera.main.pixelHeight/(float)Camera.main.pixelWidth;
+		aspectRatio = ( aspectRatio >= 1f ) ? aspectRatio : 1f / aspectRatio;
 		// Scales the current view so the visible width becomes GameWidth. With a 1920x1080 screen,
-		// value is about 1.78; if the view is 10 units high, adaptValue = 9.15 * 1.78 / 10, about
-		// 1.63.
-		float adaptValue = GameWidth * value / height;
+		// aspectRatio is about 1.78; if the view is 10 units high, adaptValue = 9.15 * 1.78 / 10,
+		// about 1.63.
+		float adaptValue = GameWidth * aspectRatio / height;
 		// Multiplies rather than assigns, so the result depends on the size already set; calling
 		// this twice without a turn compounds the change only if HeightInWorld has moved.
 		Camera.main.orthographicSize *= adaptValue;

@@ -21,7 +21,7 @@ public class CardsGroup : Group {
 	/// </summary>
 	private Vector3 cardLocalPosition ( int index ) {
 
-		float y1 = 0;
+		float y = 0;
 
 		float cardGapY = 0.1f;
 
@@ -29,14 +29,14 @@ public class CardsGroup : Group {
 
 			if ( _cards[i].IsShowFront() == true ) {
 				
-				y1 += -cardGapY * 4f;
+				y += -cardGapY * 4f;
 			} else {
 
-				y1 += -cardGapY;
+				y += -cardGapY;
 			}
 		}
 		
-		Vector3 position = new Vector3 ( 0, y1, 0 );
+		Vector3 position = new Vector3 ( 0, y, 0 );
 		
 		return position;
 	}
@@ -143,7 +143,7 @@ public class CardsGroup : Group {
 
 			// Otherwise the face-up cards are squeezed so they share the space from the first
 			// face-up card down to the limit.
-			float dt = Mathf.Abs ( cardViewMaxInGroup.y - firstRotateCardPosition.y );
+			float space = Mathf.Abs ( cardViewMaxInGroup.y - firstRotateCardPosition.y );
 
 			for ( int i = 0; i < _cards.Count; i++ ) {
 				
@@ -151,9 +151,9 @@ public class CardsGroup : Group {
 					
 					Vector3 position = _cards[i].transform.localPosition;
 					
-					// Each face-up card steps down dt / rotateCardCount; with dt 2 and 4 face-up
+					// Each face-up card steps down space / rotateCardCount; with space 2 and 4 face-up
 					// cards they sit at 0, -0.5, -1 and -1.5 below the first.
-					position.y = firstRotateCardPosition.y - dt / rotateCardCount * frontIndex;
+					position.y = firstRotateCardPosition.y - space / rotateCardCount * frontIndex;
 					
 					_cards[i].transform.localPosition = position;
 

@@ -508,17 +508,17 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
         }
         for (int i = 0; i < cardsGroups.Length; i++)
         {
-            CardsGroup tmpGroup = cardsGroups[i];
-            if (tmpGroup != group)
+            CardsGroup toGroup = cardsGroups[i];
+            if (toGroup != group)
             {
                 Card topCard = cards[0];
-                if (tmpGroup.isCardMoveAtGroupBottom(topCard) && tmpGroup.isCardCanAdd(topCard))
+                if (toGroup.isCardMoveAtGroupBottom(topCard) && toGroup.isCardCanAdd(topCard))
                 {
                     MoveInfo info = new MoveInfo(MoveType.CardsGroupToCardsGroup, group, cards);
                     info.tag = _moveInfoTag(cards, group);
                     _moveSteps.Add(info);
                     _updateMoveCount(_moveCount + 1);
-                    tmpGroup.AddCards(cards);
+                    toGroup.AddCards(cards);
 
                     return true;
                 }
@@ -539,13 +539,13 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
             List<CardsGroup> otherGroups = new List<CardsGroup>();
             for (int i = 0; i < cardsGroups.Length; i++)
             {
-                CardsGroup tmpGroup = cardsGroups[i];
-                if (tmpGroup != group)
+                CardsGroup toGroup = cardsGroups[i];
+                if (toGroup != group)
                 {
                     Card topCard = cards[0];
-                    if (tmpGroup.isCardCanAdd(topCard))
+                    if (toGroup.isCardCanAdd(topCard))
                     {
-                        otherGroups.Add(tmpGroup);
+                        otherGroups.Add(toGroup);
                     }
                 }
             }
@@ -554,14 +554,14 @@ public class CardsManager : MonoBehaviour, CardsGroupDelegate, GameDataChangeDel
             if (otherGroups.Count >= 1)
             {
                 CardsGroup firstGroup = otherGroups[0];
-                foreach (CardsGroup tmp in otherGroups)
+                foreach (CardsGroup otherGroup in otherGroups)
                 {
                     Card topCard = cards[0];
-                    Card tmpBottom = tmp.BottomCard();
-                    if (tmpBottom != null && Card.CardPointToIndex (tmpBottom.point) - Card.CardPointToIndex (topCard.point) == 1 && 
-                        Card.isSameKind (topCard, tmpBottom))
+                    Card otherBottom = otherGroup.BottomCard();
+                    if (otherBottom != null && Card.CardPointToIndex (otherBottom.point) - Card.CardPointToIndex (topCard.point) == 1 && 
+                        Card.isSameKind (topCard, otherBottom))
                     {
-                        firstGroup = tmp;
+                        firstGroup = otherGroup;
                         break;
                     }
                 }
