@@ -138,10 +138,10 @@ public class SettingUIManager : MonoBehaviour {
    /// chosen one is reselected without notifying, so a tap on a box that is already on keeps it on.
    /// </summary>
    public void OnChangeCardColorCount(bool isSelect, CheckBox b) {
-      int cardColorCount = _findIndex(cardsCountCheckBoxes, b);
-      GameDataManager.ShareManager.SetCardColorCount(cardColorCount + 1);
+      int boxIndex = _findIndex(cardsCountCheckBoxes, b);
+      GameDataManager.ShareManager.SetCardColorCount(boxIndex + 1);
       _unSelectGroup(cardsCountCheckBoxes, false);
-      cardsCountCheckBoxes[cardColorCount].Select(false);
+      cardsCountCheckBoxes[boxIndex].Select(false);
    }
 
    public void OnChangeBackground(bool isSelect, CheckBox b) {
