@@ -151,8 +151,8 @@ public class CardsGroup : Group {
 					
 					Vector3 position = _cards[i].transform.localPosition;
 					
-					// Each face-up card steps down space / rotateCardCount; with space 2 and 4 face-up
-					// cards they sit at 0, -0.5, -1 and -1.5 below the first.
+					// Each face-up card steps down space / rotateCardCount; with space 2 and 4
+					// face-up cards they sit at 0, -0.5, -1 and -1.5 below the first.
 					position.y = firstRotateCardPosition.y - space / rotateCardCount * frontIndex;
 					
 					_cards[i].transform.localPosition = position;
